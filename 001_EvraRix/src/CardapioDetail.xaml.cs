@@ -1,0 +1,19 @@
+using EvraRix.Models;
+using EvraRix.ViewModels;
+using Xamarin.Forms;
+using Xamarin.Forms.Xaml;
+
+namespace EvraRix
+{
+    [XamlCompilation(XamlCompilationOptions.Compile)]
+    public partial class CardapioDetail : ContentPage
+    {
+        /// <summary>
+        /// Bindings resolve only once a BindingContext is assigned; none is set here.
+        /// </summary>
+        public CardapioDetail()
+        {
+            InitializeComponent();
+        }
+    }
+}

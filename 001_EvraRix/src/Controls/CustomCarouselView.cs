@@ -1,0 +1,14 @@
+using Xamarin.Forms;
+
+namespace EvraRix.Controls
+{
+    /// <summary>
+    /// Adds nothing to CarouselView. It only gives the control its own type.
+    /// </summary>
+    public class CustomCarouselView : CarouselView
+    {
+        public CustomCarouselView()
+        {
+        }
+    }
+}
