@@ -267,7 +267,7 @@ namespace EvraRix
         /// <summary>
         /// Clears every repository and resets settings to their defaults. UOW must already be set.
         /// </summary>
-        private void RemoveAllEntities()
+        public static void RemoveAllEntities()
         {
             UOW.UserRep.RemoveAll();
             UOW.CalendRep.RemoveAll();

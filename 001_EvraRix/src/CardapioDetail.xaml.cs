@@ -1,5 +1,4 @@
 using EvraRix.Models;
-using EvraRix.ViewModels;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 

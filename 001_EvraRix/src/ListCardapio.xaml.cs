@@ -1,5 +1,3 @@
-using Rg.Plugins.Popup.Extensions;
-using EvraRix.Control;
 using EvraRix.Models;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;

@@ -1,17 +1,13 @@
 namespace EvraRix.Models
 {
-    public class Strings
+    public static class Strings
     {
-        public Strings()
-        {
-        }
-
         /// <summary>
         /// Return the string in Title Case
         /// </summary>
         /// <param name="str">Given string</param>
         /// <returns>Title Case string</returns>
-        public static string ToTitleCase(string str)
+        public static string ToTitleCase(this string str)
         {
             if (str == null)
                 return null;

@@ -22,6 +22,11 @@ namespace EvraRix.Services
         /// Relative endpoints such as "token" are appended to this base address.
         /// </summary>
         private const string BaseURL = "https://app.mobile-school.example";
+
+        /// <summary>
+        /// The fixed base address, unless the EVRARIX_API_URL environment variable names another.
+        /// </summary>
+        public static string BaseAddress => Environment.GetEnvironmentVariable("EVRARIX_API_URL") ?? BaseURL;
         private IDataUtil DataUtil;
 
         public RequestService()
@@ -116,7 +121,7 @@ namespace EvraRix.Services
                 using (var client = new HttpClient())
                 {
                     HttpResponseMessage response = null;
-                    client.BaseAddress = new Uri(BaseURL);
+                    client.BaseAddress = new Uri(BaseAddress);
                     URL = $"{client.BaseAddress}{URL}";
 
                     if (App.LoginStatico != null)

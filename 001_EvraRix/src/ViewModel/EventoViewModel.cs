@@ -58,6 +58,7 @@ namespace EvraRix.ViewModel
 
         public EventoViewModel(EventoModel model) : this()
         {
+            Model = model;
             SetValuesOnViewModel(model);
         }
 
@@ -75,11 +76,11 @@ namespace EvraRix.ViewModel
         }
 
         /// <summary>
-        /// Reads the event from the local database only.
+        /// Reads the event from the local database only; null when it is not stored yet.
         /// </summary>
         public EventoViewModel GetFromDB(Guid id)
         {
-            return new EventoViewModel(App.UOW.EventoRep.GetById(id));
+            return App.UOW.EventoRep.GetById(id) is EventoModel model ? new EventoViewModel(model) : null;
         }
 
         /// <summary>

@@ -69,7 +69,7 @@ namespace EvraRix.ViewModel
 
             FilterClick = new Command(() => ShowFilter = !ShowFilter);
 
-            NotificationsClick = new Command(async () => await NavigationService.NavigateTo<ViewModelBase>(typeof(Views.ListNotifications)));
+            NotificationsClick = new Command(async () => await NavigationService.NavigateTo<ViewModelBase>(typeof(ListNotifications)));
 
             FinderClick = new Command<object>((obj) =>
             {
@@ -258,7 +258,7 @@ namespace EvraRix.ViewModel
                     // Marks the item read and saves it before opening the detail page. Null values
                     // are ignored, so the selection can be cleared without navigating.
                     value.Read = true;
-                    NavigationService.NavigateTo<PublicacaoUnidadeViewModel>(typeof(Views.NoticiaDetail), value);
+                    NavigationService.NavigateTo<PublicacaoUnidadeViewModel>(typeof(NoticiaDetail), value);
                 }
             }
         }

@@ -80,12 +80,12 @@ namespace EvraRix.ViewModel
         /// <summary>
         /// Null is ignored and the handler is subscribed only when a different control is set.
         /// </summary>
-        public CarouselView CarouselControl { get => _carouselControl; set { if (value != null) if ((value != _carouselControl)) { _carouselControl = value; CarouselControl.PositionSelected += CarouselControl_PositionSelected; } } }
+        public CarouselView CarouselControl { get => _carouselControl; set { if (value != null) if ((value != _carouselControl)) { _carouselControl = value; CarouselControl.PositionChanged += CarouselControl_PositionChanged; } } }
 
-        private void CarouselControl_PositionSelected(object sender, SelectedPositionChangedEventArgs e)
+        private void CarouselControl_PositionChanged(object sender, PositionChangedEventArgs e)
         {
-            ImagesGallery image = Images[(int)e.SelectedPosition];
-            _index = (int)e.SelectedPosition;
+            ImagesGallery image = Images[e.CurrentPosition];
+            _index = e.CurrentPosition;
             Paginacao = $"Foto {_index + 1} de {Images.Count}";
             // Builds the Uri lazily for items whose ImgSource was never set; Imagem must be an
             // absolute URI here.

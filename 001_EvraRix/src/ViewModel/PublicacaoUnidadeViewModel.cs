@@ -3,6 +3,7 @@ using System.Linq;
 using System.Windows.Input;
 using Microsoft.AppCenter.Crashes;
 using EvraRix.Models;
+using EvraRix.Services;
 using Xamarin.Forms;
 using System.Globalization;
 using EvraRix.Views;
