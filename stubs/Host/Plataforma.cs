@@ -39,6 +39,8 @@ namespace EvraRix.Host
         /// </summary>
         public static T NaThreadPrincipal<T>(Func<T> funcao)
         {
+            if (Principal.EhAtual)
+                return funcao();
             var resultado = new TaskCompletionSource<T>();
             Principal.Post(_ =>
             {
@@ -78,10 +80,7 @@ namespace EvraRix.Host
 
         public override void Send(SendOrPostCallback d, object state)
         {
-            if (EhAtual)
-                d(state);
-            else
-                Plataforma.NaThreadPrincipal(() => { d(state); return true; });
+            Plataforma.NaThreadPrincipal(() => { d(state); return true; });
         }
     }
 
@@ -117,7 +116,7 @@ namespace EvraRix.Host
 
         public Task<Stream> GetStreamAsync(Uri uri, CancellationToken cancellationToken) => new HttpClient().GetStreamAsync(uri, cancellationToken);
 
-        public IIsolatedStorageFile GetUserStoreForApplication() => throw new NotSupportedException();
+        public IIsolatedStorageFile GetUserStoreForApplication() => new Armazenamento();
 
         public void OpenUriAction(Uri uri) => Console.WriteLine($"[navegador] {uri}");
 
@@ -148,6 +147,28 @@ namespace EvraRix.Host
         protected override void EnableTimer() => timer = new Timer(_ => Device.BeginInvokeOnMainThread(() => SendSignals()), null, 0, 16);
 
         protected override void DisableTimer() => timer?.Dispose();
+    }
+
+    /// <summary>
+    /// The app's file store, where Forms caches downloaded images: a folder under the temp folder.
+    /// </summary>
+    class Armazenamento : IIsolatedStorageFile
+    {
+        static readonly string raiz = Directory.CreateDirectory(Path.Combine(Path.GetTempPath(), "evrarix-host")).FullName;
+
+        static string Caminho(string path) => Path.Combine(raiz, path);
+
+        public Task CreateDirectoryAsync(string path) => Task.FromResult(Directory.CreateDirectory(Caminho(path)));
+
+        public Task<bool> GetDirectoryExistsAsync(string path) => Task.FromResult(Directory.Exists(Caminho(path)));
+
+        public Task<bool> GetFileExistsAsync(string path) => Task.FromResult(File.Exists(Caminho(path)));
+
+        public Task<DateTimeOffset> GetLastWriteTimeAsync(string path) => Task.FromResult(new DateTimeOffset(File.GetLastWriteTimeUtc(Caminho(path))));
+
+        public Task<Stream> OpenFileAsync(string path, FileMode mode, FileAccess access) => OpenFileAsync(path, mode, access, FileShare.Read);
+
+        public Task<Stream> OpenFileAsync(string path, FileMode mode, FileAccess access, FileShare share) => Task.FromResult<Stream>(new FileStream(Caminho(path), mode, access, share));
     }
 
     class Dispositivo : DeviceInfo

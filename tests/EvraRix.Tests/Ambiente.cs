@@ -25,15 +25,17 @@ namespace EvraRix.Tests
     {
         static readonly StringWriter console = new StringWriter();
         readonly WebApplication servidor;
+        readonly string original;
 
         public string Dados { get; } = Path.Combine(Path.GetTempPath(), $"evrarix-{Guid.NewGuid():N}.json");
         public string Endereco { get; }
 
         public Ambiente()
         {
-            System.Console.SetOut(TextWriter.Synchronized(console));
+            System.Console.SetOut(TextWriter.Synchronized(console)); System.Console.SetError(System.Console.Out);
             File.Copy("dados.json", Dados);
             CardapioDestasSemanas();
+            original = File.ReadAllText(Dados);
             var porta = PortaLivre();
             Endereco = $"http://127.0.0.1:{porta}";
             servidor = Servidor.Criar(new[] { "--urls", Endereco, "--Logging:LogLevel:Default=Warning", Dados });
@@ -75,6 +77,11 @@ namespace EvraRix.Tests
                     });
             });
         }
+
+        /// <summary>
+        /// Puts back the data file as the fixture made it, before each test.
+        /// </summary>
+        public void Restaurar() => File.WriteAllText(Dados, original);
 
         /// <summary>
         /// Edits the data file that SchoolApi reads at every request.
@@ -126,27 +133,45 @@ namespace EvraRix.Tests
         public App Abrir(string banco)
         {
             App.LoginStatico = null;
-            return Plataforma.NaThreadPrincipal(() => new App(banco, DependencyService.Get<IOpenApp>().DeviceToken()));
+            return Na(() => new App(banco, DependencyService.Get<IOpenApp>().DeviceToken()));
         }
 
         public static string NovoBanco() => Path.Combine(Path.GetTempPath(), $"evrarix-{Guid.NewGuid():N}.db3");
 
-        public static T Na<T>(Func<T> funcao) => Plataforma.NaThreadPrincipal(funcao);
+        /// <summary>
+        /// Runs on the main thread; a main thread that stays busy for thirty seconds fails the test.
+        /// </summary>
+        public static T Na<T>(Func<T> funcao)
+        {
+            if (Plataforma.Principal.EhAtual)
+                return funcao();
+            var tarefa = System.Threading.Tasks.Task.Run(() => Plataforma.NaThreadPrincipal(funcao));
+            if (!tarefa.Wait(TimeSpan.FromSeconds(30)))
+                throw new TimeoutException("A thread principal não respondeu");
+            return tarefa.Result;
+        }
 
         public static void Na(Action acao) => Plataforma.NaThreadPrincipal(() => { acao(); return true; });
 
         /// <summary>
         /// Waits, up to twenty seconds, until the condition holds on the main thread.
         /// </summary>
-        public static void Esperar(Func<bool> condicao, string oQue)
+        public static void Esperar(Func<bool> condicao, string oQue) => Esperar(() => condicao() ? "" : null, oQue);
+
+        /// <summary>
+        /// Waits, up to twenty seconds, until the function gives a value on the main thread.
+        /// </summary>
+        public static T Esperar<T>(Func<T> valor, string oQue) where T : class
         {
             var limite = DateTime.UtcNow.AddSeconds(20);
-            while (!Na(condicao))
+            T resultado;
+            while ((resultado = Na(valor)) == null)
             {
                 if (DateTime.UtcNow > limite)
-                    throw new TimeoutException($"Esperando: {oQue}");
+                    throw new TimeoutException($"Esperando: {oQue}" + Saida());
                 Thread.Sleep(50);
             }
+            return resultado;
         }
 
         /// <summary>
