@@ -32,7 +32,7 @@ namespace EvraRix.Tests
 
         public Ambiente()
         {
-            System.Console.SetOut(TextWriter.Synchronized(console)); System.Console.SetError(System.Console.Out);
+            System.Console.SetOut(TextWriter.Synchronized(console));
             File.Copy("dados.json", Dados);
             CardapioDestasSemanas();
             original = File.ReadAllText(Dados);
@@ -189,6 +189,11 @@ namespace EvraRix.Tests
             Esperar(() => Mostrada() is T, oQue);
             return (T)Na(() => Mostrada());
         }
+
+        /// <summary>
+        /// The back button of the menu's navigation.
+        /// </summary>
+        public static void Voltar() => Na(() => ((FlyoutPage)Application.Current.MainPage).Detail.Navigation.PopAsync());
 
         public static void Clicar(Button botao) => Na(() => botao.Command.Execute(botao.CommandParameter));
 
