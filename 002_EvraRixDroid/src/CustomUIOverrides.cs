@@ -11,7 +11,7 @@ using AndroidX.Core.Text;
 [assembly: ExportRenderer(typeof(Xamarin.Forms.ListView), typeof(CustomListViewRenderer))]
 [assembly: ExportRenderer(typeof(NavigationPage), typeof(CustomNavigationRenderer))]
 [assembly: ExportRenderer(typeof(Label), typeof(FontLabelRenderer))]
-[assembly: ExportRenderer(typeof(Label), typeof(HtmlLabelRenderer))]
+[assembly: ExportRenderer(typeof(EvraRix.Controls.HtmlLabel), typeof(HtmlLabelRenderer))]
 
 namespace EvraRix.Droid
 {
