@@ -68,46 +68,24 @@ namespace EvraRix.SchoolApi
                 return Results.Json(new { access_token = accessToken, token_type = "bearer", expires_in = duracao, refresh_token = refreshToken, tema });
             });
 
-            app.MapGet("/api/conteudo/obter-conteudo", (string ultimaSincronizacao) =>
-            {
-                var feed = Dados()["Feed"];
-                var desde = Desde(ultimaSincronizacao);
-                return Results.Json(new JsonObject
+            // The syncs: what changed after ultimaSincronizacao, and what was removed after it.
+            void Sincronizacao(string rota, string secao, string grupos, string itens, string removidos) =>
+                app.MapGet(rota, (string ultimaSincronizacao) =>
                 {
-                    ["Unidades"] = Alterados(feed["Unidades"], "Publicacoes", desde),
-                    ["PublicacoesRemovidas"] = Removidos(feed["Removidas"], desde)
+                    var dados = Dados()[secao];
+                    var desde = Desde(ultimaSincronizacao);
+                    return Results.Json(new JsonObject
+                    {
+                        [grupos] = itens == null
+                            ? new JsonArray(dados[grupos].AsArray().Where(i => Depois(i, desde)).Select(i => i.DeepClone()).ToArray())
+                            : Alterados(dados[grupos], itens, desde),
+                        [removidos] = new JsonArray(dados["Removidos"].AsArray().Where(r => r["RemovidoEm"].GetValue<DateTime>() > desde).Select(r => r["Id"].DeepClone()).ToArray())
+                    });
                 });
-            });
-            app.MapGet("/api/calendario/obter-calendario", (string ultimaSincronizacao) =>
-            {
-                var calendario = Dados()["Calendario"];
-                var desde = Desde(ultimaSincronizacao);
-                return Results.Json(new JsonObject
-                {
-                    ["Categorias"] = Alterados(calendario["Categorias"], "Eventos", desde),
-                    ["EventosRemovidos"] = Removidos(calendario["Removidos"], desde)
-                });
-            });
-            app.MapGet("/api/cardapio/obter-cardapio", (string ultimaSincronizacao) =>
-            {
-                var cardapio = Dados()["Cardapio"];
-                var desde = Desde(ultimaSincronizacao);
-                return Results.Json(new JsonObject
-                {
-                    ["Unidades"] = Alterados(cardapio["Unidades"], "Menus", desde),
-                    ["MenusRemovidos"] = Removidos(cardapio["Removidos"], desde)
-                });
-            });
-            app.MapGet("/api/contato/obter-contato", (string ultimaSincronizacao) =>
-            {
-                var contato = Dados()["Contato"];
-                var desde = Desde(ultimaSincronizacao);
-                return Results.Json(new JsonObject
-                {
-                    ["Contatos"] = new JsonArray(contato["Contatos"].AsArray().Where(c => Depois(c, desde)).Select(c => c.DeepClone()).ToArray()),
-                    ["ContatosRemovidos"] = Removidos(contato["Removidos"], desde)
-                });
-            });
+            Sincronizacao("/api/conteudo/obter-conteudo", "Feed", "Unidades", "Publicacoes", "PublicacoesRemovidas");
+            Sincronizacao("/api/calendario/obter-calendario", "Calendario", "Categorias", "Eventos", "EventosRemovidos");
+            Sincronizacao("/api/cardapio/obter-cardapio", "Cardapio", "Unidades", "Menus", "MenusRemovidos");
+            Sincronizacao("/api/contato/obter-contato", "Contato", "Contatos", null, "ContatosRemovidos");
 
             app.MapGet("/api/conteudo/obter-conteudo/{id:guid}", (Guid id) =>
             {
@@ -167,9 +145,6 @@ namespace EvraRix.SchoolApi
             }
             return resultado;
         }
-
-        static JsonArray Removidos(JsonNode removidos, DateTime desde) =>
-            new JsonArray(removidos.AsArray().Where(r => r["RemovidoEm"].GetValue<DateTime>() > desde).Select(r => r["Id"].DeepClone()).ToArray());
 
         /// <summary>
         /// The group holding the item of that id, with only that item, and the item itself.

@@ -110,7 +110,7 @@ namespace EvraRix.Tests
                         break;
                     }
                 }
-                d[secao]["Removid" + (secao == "Feed" ? "as" : "os")].AsArray().Add(new JsonObject { ["Id"] = id, ["RemovidoEm"] = DateTime.Now });
+                d[secao]["Removidos"].AsArray().Add(new JsonObject { ["Id"] = id, ["RemovidoEm"] = DateTime.Now });
             });
         }
 
@@ -246,5 +246,19 @@ namespace EvraRix.Tests
     [CollectionDefinition("app")]
     public class Colecao : ICollectionFixture<Ambiente>
     {
+    }
+
+    /// <summary>
+    /// Each test starts from the fixture's data file.
+    /// </summary>
+    public abstract class TesteDoApp
+    {
+        protected readonly Ambiente ambiente;
+
+        protected TesteDoApp(Ambiente ambiente)
+        {
+            this.ambiente = ambiente;
+            ambiente.Restaurar();
+        }
     }
 }

@@ -6,14 +6,10 @@ using Xunit;
 namespace EvraRix.Tests
 {
     [Collection("app")]
-    public class CalendarioTests
+    public class CalendarioTests : TesteDoApp
     {
-        readonly Ambiente ambiente;
-
-        public CalendarioTests(Ambiente ambiente)
+        public CalendarioTests(Ambiente ambiente) : base(ambiente)
         {
-            this.ambiente = ambiente;
-            ambiente.Restaurar();
         }
 
         [Fact]

@@ -7,14 +7,10 @@ using Xunit;
 namespace EvraRix.Tests
 {
     [Collection("app")]
-    public class CardapioTests
+    public class CardapioTests : TesteDoApp
     {
-        readonly Ambiente ambiente;
-
-        public CardapioTests(Ambiente ambiente)
+        public CardapioTests(Ambiente ambiente) : base(ambiente)
         {
-            this.ambiente = ambiente;
-            ambiente.Restaurar();
         }
 
         [Fact]

@@ -8,14 +8,10 @@ using Xunit;
 namespace EvraRix.Tests
 {
     [Collection("app")]
-    public class ConfiguracoesTests
+    public class ConfiguracoesTests : TesteDoApp
     {
-        readonly Ambiente ambiente;
-
-        public ConfiguracoesTests(Ambiente ambiente)
+        public ConfiguracoesTests(Ambiente ambiente) : base(ambiente)
         {
-            this.ambiente = ambiente;
-            ambiente.Restaurar();
         }
 
         static SwitchCell[] Chaves(Settings pagina) => Ambiente.Na(() =>

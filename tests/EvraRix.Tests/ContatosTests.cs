@@ -7,14 +7,10 @@ using Xunit;
 namespace EvraRix.Tests
 {
     [Collection("app")]
-    public class ContatosTests
+    public class ContatosTests : TesteDoApp
     {
-        readonly Ambiente ambiente;
-
-        public ContatosTests(Ambiente ambiente)
+        public ContatosTests(Ambiente ambiente) : base(ambiente)
         {
-            this.ambiente = ambiente;
-            ambiente.Restaurar();
         }
 
         static IEnumerable<TapGestureRecognizer> Toques(Element raiz) =>

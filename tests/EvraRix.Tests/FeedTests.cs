@@ -11,14 +11,10 @@ using Xunit;
 namespace EvraRix.Tests
 {
     [Collection("app")]
-    public class FeedTests
+    public class FeedTests : TesteDoApp
     {
-        readonly Ambiente ambiente;
-
-        public FeedTests(Ambiente ambiente)
+        public FeedTests(Ambiente ambiente) : base(ambiente)
         {
-            this.ambiente = ambiente;
-            ambiente.Restaurar();
         }
 
         static string[] Titulos(FeedPageViewModel feed) => Ambiente.Na(() => feed.FilteredPublicacoes.Select(p => p.Titulo).ToArray());

@@ -10,14 +10,10 @@ using Xunit;
 namespace EvraRix.Tests
 {
     [Collection("app")]
-    public class InicioTests
+    public class InicioTests : TesteDoApp
     {
-        readonly Ambiente ambiente;
-
-        public InicioTests(Ambiente ambiente)
+        public InicioTests(Ambiente ambiente) : base(ambiente)
         {
-            this.ambiente = ambiente;
-            ambiente.Restaurar();
         }
 
         [Fact]

@@ -10,14 +10,10 @@ using Xunit;
 namespace EvraRix.Tests
 {
     [Collection("app")]
-    public class NotificacoesTests
+    public class NotificacoesTests : TesteDoApp
     {
-        readonly Ambiente ambiente;
-
-        public NotificacoesTests(Ambiente ambiente)
+        public NotificacoesTests(Ambiente ambiente) : base(ambiente)
         {
-            this.ambiente = ambiente;
-            ambiente.Restaurar();
         }
 
         [Fact]

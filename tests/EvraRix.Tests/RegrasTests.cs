@@ -14,14 +14,10 @@ namespace EvraRix.Tests
     /// The rules that the jobs rest on, one group a part.
     /// </summary>
     [Collection("app")]
-    public class RegrasTests
+    public class RegrasTests : TesteDoApp
     {
-        readonly Ambiente ambiente;
-
-        public RegrasTests(Ambiente ambiente)
+        public RegrasTests(Ambiente ambiente) : base(ambiente)
         {
-            this.ambiente = ambiente;
-            ambiente.Restaurar();
         }
 
         [Fact]
