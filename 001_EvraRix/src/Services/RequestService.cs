@@ -27,6 +27,7 @@ namespace EvraRix.Services
         /// The fixed base address, unless the EVRARIX_API_URL environment variable names another.
         /// </summary>
         public static string BaseAddress => Environment.GetEnvironmentVariable("EVRARIX_API_URL") ?? BaseURL;
+
         private IDataUtil DataUtil;
 
         public RequestService()

@@ -1,3 +1,4 @@
+using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Windows.Input;
@@ -17,7 +18,7 @@ namespace EvraRix.ViewModel
         {
             Settings = App.UOW.SettingsRep.GetAllItems().Select(s => new SettingItemViewModel(s)).ToList();
 
-            PoliticaDePrivacidade = new Command(() => DependencyService.Get<IOpenApp>().OpenBrowser($"{new System.Uri(RequestService.BaseAddress)}politica-de-privacidade"));
+            PoliticaDePrivacidade = new Command(() => DependencyService.Get<IOpenApp>().OpenBrowser($"{new Uri(RequestService.BaseAddress)}politica-de-privacidade"));
 
             // Signs out as a signed-out start does: local data wiped and sign-in shown.
             DisconnectCommand = new Command(() =>
