@@ -42,9 +42,9 @@ namespace EvraRix.Models
                 }
                 catch (Exception)
                 {
-                    // Failures are swallowed after rollback, so the caller gets no sign that
-                    // nothing was written.
+                    // The write is rolled back and the error goes on to the caller.
                     dbConn.Rollback();
+                    throw;
                 }
             }
         }
@@ -67,6 +67,7 @@ namespace EvraRix.Models
                 catch (Exception)
                 {
                     dbConn.Rollback();
+                    throw;
                 }
             }
         }
@@ -92,6 +93,7 @@ namespace EvraRix.Models
                 catch (Exception)
                 {
                     dbConn.Rollback();
+                    throw;
                 }
             }
         }
@@ -100,7 +102,7 @@ namespace EvraRix.Models
         /// Remove all items in the list by their ids
         /// </summary>
         /// <param name="Ids"></param>
-        public void Remove(List<Guid> Ids)
+        public void Remove(List<int> Ids)
         {
             if (Ids != null)
             {
@@ -117,6 +119,7 @@ namespace EvraRix.Models
                 catch (Exception)
                 {
                     dbConn.Rollback();
+                    throw;
                 }
             }
         }
@@ -162,6 +165,7 @@ namespace EvraRix.Models
             catch (Exception)
             {
                 dbConn.Rollback();
+                throw;
             }
         }
 
@@ -188,6 +192,7 @@ namespace EvraRix.Models
             catch (Exception)
             {
                 dbConn.Rollback();
+                throw;
             }
         }
 
@@ -208,6 +213,7 @@ namespace EvraRix.Models
             catch (Exception)
             {
                 dbConn.Rollback();
+                throw;
             }
         }
 

@@ -49,6 +49,7 @@ namespace EvraRix.Models
                 catch (Exception)
                 {
                     dbConn.Rollback();
+                    throw;
                 }
             }
         }

@@ -55,9 +55,9 @@ namespace EvraRix.Models
                 }
                 catch (Exception)
                 {
-                    // Errors are swallowed after rollback, so a failed write is silent to the
-                    // caller.
+                    // The write is rolled back and the error goes on to the caller.
                     dbConn.Rollback();
+                    throw;
                 }
             }
         }
@@ -98,6 +98,7 @@ namespace EvraRix.Models
                 catch (Exception)
                 {
                     dbConn.Rollback();
+                    throw;
                 }
             }
         }
@@ -124,6 +125,7 @@ namespace EvraRix.Models
                 catch (Exception)
                 {
                     dbConn.Rollback();
+                    throw;
                 }
             }
         }
@@ -150,6 +152,7 @@ namespace EvraRix.Models
                 catch (Exception)
                 {
                     dbConn.Rollback();
+                    throw;
                 }
             }
         }
@@ -199,6 +202,7 @@ namespace EvraRix.Models
             catch (Exception)
             {
                 dbConn.Rollback();
+                throw;
             }
         }
 
@@ -227,6 +231,7 @@ namespace EvraRix.Models
             catch (Exception)
             {
                 dbConn.Rollback();
+                throw;
             }
         }
 
@@ -247,6 +252,7 @@ namespace EvraRix.Models
             catch (Exception)
             {
                 dbConn.Rollback();
+                throw;
             }
         }
     }

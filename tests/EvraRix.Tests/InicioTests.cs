@@ -61,6 +61,7 @@ namespace EvraRix.Tests
             var usuario = App.UOW.UserRep.GetUser();
             Assert.Equal("ana.souza", usuario.UserName);
             Assert.NotEqual(0, usuario.DataLogin);
+            Assert.Null(usuario.Password);
 
             Assert.IsType<FeedMainPage>(ambiente.Abrir(banco).MainPage);
             Assert.Equal("azul", App.LoginStatico.Theme);

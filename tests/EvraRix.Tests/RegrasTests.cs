@@ -48,6 +48,32 @@ namespace EvraRix.Tests
             // Removing ids that are not stored changes nothing else.
             uow.PubRep.Remove(new List<Guid> { Guid.NewGuid() });
             Assert.Single(uow.PubRep.GetAllItems());
+
+            // Notifications are removed by their own key.
+            uow.NotiRep.Insert(new NotifyModel { IdItem = Guid.NewGuid(), Tipo = "noticia" });
+            uow.NotiRep.Remove(new List<int> { uow.NotiRep.GetFirstItem().Id });
+            Assert.Empty(uow.NotiRep.GetAllItems());
+        }
+
+        [Fact]
+        public void GravacaoQueFalhaChegaAoChamador()
+        {
+            var banco = Ambiente.NovoBanco();
+            var uow = new UnitOfWork(banco);
+            var contato = new ContatoUnidadeDTO { Id = Guid.NewGuid(), Titulo = "Secretaria" };
+            uow.ContatoRep.Insert(contato);
+            uow.ContatoRep.dbConn.BusyTimeout = TimeSpan.Zero;
+
+            // Another connection holds the write lock, so every write here fails.
+            var outra = new SQLite.SQLiteConnection(banco, true);
+            outra.BeginTransaction();
+            outra.Execute("create table trava (x int)");
+            Assert.Throws<SQLite.SQLiteException>(() => uow.ContatoRep.Insert(new ContatoUnidadeDTO { Id = Guid.NewGuid() }));
+            Assert.Throws<SQLite.SQLiteException>(() => uow.ContatoRep.Insert(new List<ContatoUnidadeDTO> { new ContatoUnidadeDTO { Id = Guid.NewGuid() } }));
+            Assert.Throws<SQLite.SQLiteException>(() => uow.ContatoRep.Update(contato));
+            outra.Rollback();
+            Assert.Throws<NullReferenceException>(() => uow.ContatoRep.Update((ContatoUnidadeDTO)null));
+            Assert.Single(uow.ContatoRep.GetAllItems());
         }
 
         [Fact]

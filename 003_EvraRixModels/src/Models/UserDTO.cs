@@ -30,7 +30,7 @@ namespace EvraRix.Models.Models
         [Ignore, JsonProperty("client_secret")]
         public string ClientSecret { get; set; }
 
-        [Column("Password"), JsonProperty("password")]
+        [Ignore, JsonProperty("password")]
         public string Password { get; set; }
 
         [Ignore, JsonProperty("grant_type")]
