@@ -1,3 +1,4 @@
+using System.IO;
 using System.Linq;
 using EvraRix.ViewModel;
 using Xamarin.Forms;
@@ -58,6 +59,14 @@ namespace EvraRix.Tests
             ambiente.Remover("Calendario", "Categorias", "Eventos", "e0000000-0000-0000-0000-000000000002");
             Ambiente.Na(() => lista.FindByName<ListView>("lstCalendar").RefreshCommand.Execute(null));
             Ambiente.Esperar(() => calendario.Categorias[1].Eventos.Count == 1, "o evento removido");
+            Ambiente.Esperar(() => calendario.EventosExcluidos.SingleOrDefault()?.Id.ToString() == "e0000000-0000-0000-0000-000000000002", "o evento excluído");
+
+            // A failed sync keeps the list, stops the indicator and says why.
+            File.WriteAllText(ambiente.Dados, "");
+            Ambiente.Na(() => lista.FindByName<ListView>("lstCalendar").RefreshCommand.Execute(null));
+            Ambiente.Esperar(() => Ambiente.Saida().Contains("[alerta]  Ocorreu um erro ao acessar o serviço da web"), "o aviso");
+            Assert.False(calendario.ShowLoading);
+            Assert.Equal(2, calendario.Categorias.Count);
         }
     }
 }

@@ -1,4 +1,5 @@
 using System;
+using System.IO;
 using System.Linq;
 using EvraRix.ViewModel;
 using Xamarin.Forms;
@@ -53,6 +54,13 @@ namespace EvraRix.Tests
             ambiente.Remover("Cardapio", "Unidades", "Menus", removido);
             Ambiente.Na(() => lstCardapio.RefreshCommand.Execute(null));
             Ambiente.Esperar(() => cardapio.MenuUnidade[1].Model.Menus.Count == 5 && !cardapio.ShowLoading, "o cardápio atualizado");
+
+            // A failed sync keeps the menus, stops the indicator and says why.
+            File.WriteAllText(ambiente.Dados, "");
+            Ambiente.Na(() => lstCardapio.RefreshCommand.Execute(null));
+            Ambiente.Esperar(() => Ambiente.Saida().Contains("[alerta]  Ocorreu um erro ao acessar o serviço da web"), "o aviso");
+            Assert.False(cardapio.ShowLoading);
+            Assert.Equal(2, cardapio.MenuUnidade.Count);
         }
     }
 }

@@ -1,7 +1,9 @@
 using System;
+using System.IO;
 using System.Linq;
 using System.Text.Json.Nodes;
 using EvraRix.Controls;
+using EvraRix.Host;
 using EvraRix.ViewModel;
 using EvraRix.Views.DetailPages;
 using EvraRix.Views.Popup;
@@ -49,8 +51,11 @@ namespace EvraRix.Tests
                 ["Titulo"] = "Nova notícia", ["Resumo"] = "", ["Texto"] = "", ["DataPublicacao"] = DateTime.Now, ["ModifiedAt"] = DateTime.Now
             }));
             var lista = home.FindByName<ListView>("lstFeed");
+            var foraDaThreadPrincipal = false;
+            feed.PropertyChanged += (s, e) => foraDaThreadPrincipal |= e.PropertyName == nameof(feed.FilteredPublicacoes) && !Plataforma.Principal.EhAtual;
             Ambiente.Na(() => lista.RefreshCommand.Execute(null));
             Ambiente.Esperar(() => Titulos(feed).SequenceEqual(new[] { "Nova notícia", "Reunião de pais", "Feira de Ciências", "Festa junina" }), "o feed atualizado");
+            Assert.False(foraDaThreadPrincipal);
         }
 
         [Fact]
@@ -91,6 +96,13 @@ namespace EvraRix.Tests
             Ambiente.Mostrada<ImagePopupGallery>("a galeria de novo");
             Ambiente.Clicar(galeria.FindByName<Button>("btnFechar"));
             Ambiente.Mostrada<NoticiaDetail>("a publicação de novo");
+
+            // With the service down the gallery says so.
+            File.WriteAllText(ambiente.Dados, "");
+            Ambiente.Na(() => imagem.Command.Execute(null));
+            Ambiente.Esperar(() => Ambiente.Saida().Contains("[alerta]  Ocorreu um erro na recuperação das fotos"), "o aviso da galeria");
+            Ambiente.Clicar(Ambiente.Mostrada<ImagePopupGallery>("a galeria vazia").FindByName<Button>("btnFechar"));
+            ambiente.Restaurar();
 
             // Still read after a restart and a sync.
             ambiente.Abrir(banco);

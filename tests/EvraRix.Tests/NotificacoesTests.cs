@@ -58,6 +58,15 @@ namespace EvraRix.Tests
             Assert.IsType<DetalheEvento>(Ambiente.Mostrada());
             Ambiente.Voltar();
 
+            // An item that the service no longer has opens no page.
+            foreach (var tipo in new[] { "circular", "evento" })
+            {
+                Ambiente.Saida();
+                App.NavigateTo(tipo, Guid.NewGuid());
+                Ambiente.Esperar(() => Ambiente.Saida().Contains("[carregando] fim"), "o fim da busca");
+                Assert.Same(pagina, Ambiente.Mostrada());
+            }
+
             Ambiente.Na(() => lista.SelectedItem = notificacoes.ListNotifications[0]);
             Ambiente.Esperar(() => Ambiente.Mostrada() is HomePage nova && nova != home, "um HomePage novo");
             Assert.Equal("bell.png", feed.BellIcon);

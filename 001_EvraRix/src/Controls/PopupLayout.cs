@@ -20,8 +20,9 @@ namespace EvraRix.Controls
         public PopupLayout()
         {
             // The base Content is set only here. The new Content property manages children of
-            // layout.
-            base.Content = layout = new RelativeLayout();
+            // layout. Layout's own InputTransparent does not pass on to its children, so a popup
+            // still takes taps while layout does not.
+            base.Content = layout = new RelativeLayout { CascadeInputTransparent = false };
         }
 
         /// <summary>
@@ -36,8 +37,8 @@ namespace EvraRix.Controls
                 if (content != null)
                     layout.Children.Remove(content);
                 content = value;
-                // Content is sized to this view's Bounds.
-                layout.Children.Add(content, () => Bounds);
+                // Content fills layout, at its origin and with this view's size.
+                layout.Children.Add(content, () => new Rectangle(0, 0, Width, Height));
             }
         }
 
@@ -49,8 +50,8 @@ namespace EvraRix.Controls
         public void ShowPopup(View popupView)
         {
             ShowPopup(popupView,
-                    Constraint.RelativeToParent(p => X),
-                    Constraint.RelativeToParent(p => Y),
+                    Constraint.Constant(0),
+                    Constraint.Constant(0),
                     Constraint.RelativeToParent(p => Width),
                     Constraint.RelativeToParent(p => Height));
         }
@@ -87,8 +88,9 @@ namespace EvraRix.Controls
                 leftconstraint = Constraint.RelativeToParent(parent =>
                 {
                     // Centers the popup over the presenter using WidthRequest, so WidthRequest
-                    // must be set. For example, X 100, Width 80 and WidthRequest 40 give 120.
-                    return presenter.X + (presenter.Width - popup.WidthRequest) / 2;
+                    // must be set, then moves it by paddingX. For example, X 100, Width 80,
+                    // WidthRequest 40 and paddingX 0 give 120.
+                    return presenter.X + (presenter.Width - popup.WidthRequest) / 2 + paddingX;
                 });
 
                 topconstraint = Constraint.RelativeToParent(parent =>
@@ -102,7 +104,7 @@ namespace EvraRix.Controls
             {
                 leftconstraint = Constraint.RelativeToParent(parent =>
                 {
-                    return presenter.X + (presenter.Width - popup.WidthRequest) / 2;
+                    return presenter.X + (presenter.Width - popup.WidthRequest) / 2 + paddingX;
                 });
 
                 topconstraint = Constraint.RelativeToParent(parent =>

@@ -115,7 +115,8 @@ namespace EvraRix.ViewModel
             ServiceLogsDTO LastUpdate = App.UOW.ServiceRep.GetByServiceName("Calendario");
             if (LastUpdate != null)
             {
-                lastUpdateDt = DataUtil.ConvertToBrasiliaFromUtc(LastUpdate.LastUpdate);
+                // Stored already in Brasilia time, as dtNovaUltimaSync below.
+                lastUpdateDt = LastUpdate.LastUpdate;
             }
 
             // The new sync time is taken before the request. Changes the server makes during the
@@ -125,7 +126,7 @@ namespace EvraRix.ViewModel
             // "2015-01-01 00:00:00".
             await Service.CallService<CalendarioModel, CalendarioModel>($"api/calendario/obter-calendario?ultimaSincronizacao={lastUpdateDt:yyyy-MM-dd HH:mm:ss}", Model, RequestType.GET).ContinueWith((t) =>
             {
-                if (!t.IsFaulted || !t.IsCompleted)
+                if (!t.IsFaulted && !t.IsCanceled)
                 {
                     App.UOW.EventoCatRep.Insert(t.Result.Categorias);
                     // Removed events are deleted before the received events are inserted.
@@ -155,7 +156,7 @@ namespace EvraRix.ViewModel
                         ShowLoading = false;
                     });
 
-                    EventosExcluidos = Model.EventosRemovidos.Select(ev => new EventoViewModel() { Id = ev }).ToList();
+                    Device.BeginInvokeOnMainThread(() => EventosExcluidos = t.Result.EventosRemovidos.Select(ev => new EventoViewModel() { Id = ev }).ToList());
 
                     // The sync time is saved after the local data has been written, under the
                     // service name "Calendario".
@@ -173,6 +174,15 @@ namespace EvraRix.ViewModel
                             ServiceName = "Calendario"
                         });
                     }
+                }
+                else
+                {
+                    // A failed sync keeps the cached list, stops the loading indicator and says why.
+                    Device.BeginInvokeOnMainThread(() =>
+                    {
+                        ShowLoading = false;
+                        UserDialogs.Instance.Alert(t.Exception?.InnerException?.Message, "", "OK");
+                    });
                 }
             });
         }

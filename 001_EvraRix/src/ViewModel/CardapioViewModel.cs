@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using Acr.UserDialogs;
 using System.Linq;
 using EvraRix.Models;
 using System.Windows.Input;
@@ -49,7 +50,8 @@ namespace EvraRix.ViewModel
             ServiceLogsDTO LastUpdate = App.UOW.ServiceRep.GetByServiceName("Cardapio");
             if (LastUpdate != null)
             {
-                lastUpdateDt = DataUtil.ConvertToBrasiliaFromUtc(LastUpdate.LastUpdate);
+                // Stored already in Brasilia time, as dtNovaUltimaSync below.
+                lastUpdateDt = LastUpdate.LastUpdate;
             }
             // Taken before the request so changes made during the call are picked up by the next
             // sync.
@@ -95,6 +97,15 @@ namespace EvraRix.ViewModel
                     {
                         SetValuesOnViewModel();
                         ShowLoading = false;
+                    });
+                }
+                else
+                {
+                    // A failed sync keeps the cached menus, stops the loading indicator and says why.
+                    Device.BeginInvokeOnMainThread(() =>
+                    {
+                        ShowLoading = false;
+                        UserDialogs.Instance.Alert(t.Exception?.InnerException?.Message, "", "OK");
                     });
                 }
             });

@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using Acr.UserDialogs;
 using System.Linq;
 using EvraRix.Models;
 using System.Windows.Input;
@@ -44,7 +45,8 @@ namespace EvraRix.ViewModel
             ServiceLogsDTO LastUpdate = App.UOW.ServiceRep.GetByServiceName("Contato");
             if (LastUpdate != null)
             {
-                lastUpdateDt = DataUtil.ConvertToBrasiliaFromUtc(LastUpdate.LastUpdate);
+                // Stored already in Brasilia time, as dtNovaUltimaSync below.
+                lastUpdateDt = LastUpdate.LastUpdate;
             }
             DateTime dtNovaUltimaSync = DataUtil.ConvertToBrasiliaFromUtc(DateTime.UtcNow);
             await Service.CallService<ContatoDTO, ContatoDTO>($"api/contato/obter-contato?ultimaSincronizacao={lastUpdateDt:yyyy-MM-dd HH:mm:ss}", Model, RequestType.GET).ContinueWith((t) =>
@@ -75,6 +77,14 @@ namespace EvraRix.ViewModel
                     {
                         SetValuesOnViewModel();
                         ShowLoading = false;
+                    });
+                }
+                else
+                {
+                    Device.BeginInvokeOnMainThread(() =>
+                    {
+                        ShowLoading = false;
+                        UserDialogs.Instance.Alert(t.Exception?.InnerException?.Message, "", "OK");
                     });
                 }
             });

@@ -24,15 +24,15 @@ namespace EvraRix.ViewModel
 
             Eventos = new List<EventoViewModel>();
             var dtNowUtcToTimezone = DataUtil.ConvertToBrasiliaFromUtc(DateTime.UtcNow);
-            dtNowUtcToTimezone.AddHours(-dtNowUtcToTimezone.Hour);
-            dtNowUtcToTimezone.AddMinutes(-dtNowUtcToTimezone.Minute);
-            dtNowUtcToTimezone.AddHours(-3);
+            dtNowUtcToTimezone = dtNowUtcToTimezone.AddHours(-dtNowUtcToTimezone.Hour);
+            dtNowUtcToTimezone = dtNowUtcToTimezone.AddMinutes(-dtNowUtcToTimezone.Minute);
+            dtNowUtcToTimezone = dtNowUtcToTimezone.AddHours(-3);
             if (ecm.Eventos != null)
             {
                 foreach (var e in ecm.Eventos)
                 {
-                    // Only events ending at or after this cutoff are kept, so events that have
-                    // already ended are hidden.
+                    // Only events ending at or after this cutoff, the start of today less three
+                    // hours, are kept, so events that ended today still show.
                     if (e.DataHoraTermino >= dtNowUtcToTimezone)
                         Eventos.Add(new EventoViewModel(e) { Cor = Cor });
                 }

@@ -93,7 +93,8 @@ namespace EvraRix.ViewModel
             {
                 if (t.IsFaulted || t.IsCanceled)
                 {
-                    return;
+                    // The caller sees the failure and opens no empty page.
+                    throw new Exception("Ocorreu um erro na recuperação do evento");
                 }
                 App.UOW.EventoCatRep.Insert(t.Result.Categorias);
                 var responseEvento = t.Result.Categorias.FirstOrDefault().Eventos.FirstOrDefault();

@@ -33,14 +33,16 @@ namespace EvraRix.ViewModel
 
         public FeedPageViewModel() : this(App.LoginStatico == null ? false : true) { }
 
-        public FeedPageViewModel(FeedDTO model, bool userOn = false) : this(userOn)
+        public FeedPageViewModel(FeedDTO model, bool userOn = false) : this(userOn, model)
         {
             Model = model;
             SetValuesOnViewModel(Model);
         }
 
-        public FeedPageViewModel(bool userOn)
+        public FeedPageViewModel(bool userOn, FeedDTO model = null)
         {
+            // A given model is in place before the load below starts, so the load reads and fills it.
+            Model = model ?? Model;
             UserOn = userOn;
             HomeTitle = "SolriZo";
             FilterIsVisible = NotificationIsVisible = App.LoginStatico == null ? false : true;
@@ -312,7 +314,8 @@ namespace EvraRix.ViewModel
             var lastUpdate = App.UOW.ServiceRep.GetByServiceName("Feed");
             if (lastUpdate != null)
             {
-                dtUltimaSync = DataUtil.ConvertToBrasiliaFromUtc(lastUpdate.LastUpdate);
+                // Stored already in Brasília time, as dtNovaUltimaSync below.
+                dtUltimaSync = lastUpdate.LastUpdate;
             }
             // Taken before the request, so anything published while the call is in flight is
             // fetched again next time rather than missed.
@@ -365,9 +368,9 @@ namespace EvraRix.ViewModel
                                 Id = Guid.NewGuid()
                             });
                         }
-                        // Runs off the UI thread inside the continuation, so property change
-                        // notifications are raised from a background thread.
-                        SetValuesOnViewModel(Model);
+                        // The bound lists are replaced on the UI thread, as this continuation runs
+                        // on a background thread.
+                        Device.BeginInvokeOnMainThread(() => SetValuesOnViewModel(Model));
                     }
                 });
         }

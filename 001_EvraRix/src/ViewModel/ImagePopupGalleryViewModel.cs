@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Threading.Tasks;
 using System.Windows.Input;
+using Acr.UserDialogs;
 using Xamarin.Forms;
 
 namespace EvraRix.ViewModel
@@ -28,15 +29,17 @@ namespace EvraRix.ViewModel
             {
                 if (t.IsFaulted || t.IsCanceled)
                 {
+                    Device.BeginInvokeOnMainThread(() => UserDialogs.Instance.Alert(t.Exception?.InnerException?.Message, "", "OK"));
                     return;
                 }
-                // Paginacao is set on the main thread, queued after Images is assigned there by
-                // LoadData, so Images.Count sees the loaded list; with two photos this reads "Foto
-                // 1 de 2".
-                Device.BeginInvokeOnMainThread(() => Paginacao = $"Foto {_index + 1} de {Images.Count}");
-                // Runs off the main thread; may see Images still null, which leaves ImgSource
-                // null.
-                ImgSource = (Images != null && Images.Count > 0) ? Images[0].ImgSource : null;
+                // Paginacao and the first photo are set on the main thread, queued after Images is
+                // assigned there by LoadData, so they see the loaded list; with two photos this
+                // reads "Foto 1 de 2".
+                Device.BeginInvokeOnMainThread(() =>
+                {
+                    Paginacao = $"Foto {_index + 1} de {Images.Count}";
+                    ImgSource = (Images != null && Images.Count > 0) ? Images[0].ImgSource : null;
+                });
             }));
             Back = new Command(async () => await NavigationService.ClosePopup().ConfigureAwait(false));
 
@@ -65,7 +68,7 @@ namespace EvraRix.ViewModel
             {
                 if (t.IsFaulted || t.IsCanceled)
                 {
-                    return;
+                    throw new Exception("Ocorreu um erro na recuperação das fotos");
                 }
                 foreach (var image in t.Result)
                 {

@@ -68,7 +68,7 @@ namespace EvraRix.ViewModel
             // Only menu days from 1 January of the current UTC year onward are kept, so days from
             // earlier years are never reachable through the commands.
             var firstDayYear = new DateTime(DateTime.UtcNow.Year, 1, 1);
-            HasItems = Model.Menus.Count > 0;
+            HasItems = Model.Menus.Any(m => m.Data >= firstDayYear.Date);
             if (HasItems)
             {
                 Menus = Model.Menus
@@ -85,10 +85,9 @@ namespace EvraRix.ViewModel
 
                 foreach (var grupo in groupDate)
                 {
-                    // The current week is the one whose Sunday key is strictly before now in
-                    // Brasília time and at most six days after it, so on the Sunday itself the
-                    // loop does not stop here and moves on.
-                    if (DataUtil.ConvertToBrasiliaFromUtc(DateTime.UtcNow) > grupo.Key && DataUtil.ConvertToBrasiliaFromUtc(DateTime.UtcNow) <= grupo.Key.AddDays(6))
+                    // The current week is the one that runs from its Sunday key, at midnight in
+                    // Brasília time, up to the next Sunday, Saturday included.
+                    if (DataUtil.ConvertToBrasiliaFromUtc(DateTime.UtcNow) >= grupo.Key && DataUtil.ConvertToBrasiliaFromUtc(DateTime.UtcNow) < grupo.Key.AddDays(7))
                         break;
 
                     // If no week matches, the index stops at the last group instead of running

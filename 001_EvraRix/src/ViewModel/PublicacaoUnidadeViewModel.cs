@@ -110,6 +110,11 @@ namespace EvraRix.ViewModel
                         throw ex;
                     }
                 }
+                else
+                {
+                    // The caller sees the failure and opens no empty page.
+                    throw new Exception("Ocorreu um erro na recuperação da publicação");
+                }
             });
         }
 
