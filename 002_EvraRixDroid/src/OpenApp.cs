@@ -62,7 +62,7 @@ namespace EvraRix.Droid
             switch (ThemeName)
             {
                 case "laranja":
-                    MainActivity.Instance.SetTheme(Resource.Style.AppThemeVerde);
+                    MainActivity.Instance.SetTheme(Resource.Style.AppThemeLaranja);
                     break;
                 case "azul":
                     MainActivity.Instance.SetTheme(Resource.Style.AppThemeAzul);

@@ -31,10 +31,12 @@ namespace EvraRix.Droid
 
         public void OnComplete(Android.Gms.Tasks.Task task)
         {
-            // On failure MainActivity is not started and the splash stays on screen.
+            // On failure MainActivity starts without a new token, so the splash does not stay on
+            // screen.
             if (!task.IsSuccessful)
             {
                 Log.Debug("SPLASH", "Falha ao inicar servico de token");
+                StartActivity(new Intent(this, typeof(MainActivity)));
                 return;
             }
 

@@ -27,11 +27,12 @@ namespace EvraRix.Droid.Notifications
         public override void OnMessageReceived(RemoteMessage p0)
         {
             Android.Util.Log.Debug(TAG, "Firebase message received");
-            // The payload must carry all four keys; a missing one throws before the try block.
-            var contentType = p0.Data["contenttype"];
-            var id = p0.Data["contentid"];
-            var title = p0.Data["title"];
-            var message = p0.Data["message"];
+            // A key missing from the payload, as in a notification-only message, reads as null,
+            // and a missing type as "", which no setting matches.
+            var contentType = p0.Data.TryGetValue("contenttype", out var tipo) ? tipo : "";
+            p0.Data.TryGetValue("contentid", out var id);
+            p0.Data.TryGetValue("title", out var title);
+            p0.Data.TryGetValue("message", out var message);
 
             var intent = new Intent(this, typeof(MainActivity));
             var stackBuilder = AndroidX.Core.App.TaskStackBuilder.Create(ApplicationContext);
@@ -72,8 +73,8 @@ namespace EvraRix.Droid.Notifications
 
                         stackBuilder.AddNextIntent(intent);
                         // UpdateCurrent replaces the extras of an existing pending intent with
-                        // request code 0.
-                        var pendingIntent = stackBuilder.GetPendingIntent(0, int.Parse(Java.Lang.String.ValueOf((long)PendingIntentFlags.UpdateCurrent)));
+                        // request code 0; Immutable is required from Android 12 on.
+                        var pendingIntent = stackBuilder.GetPendingIntent(0, int.Parse(Java.Lang.String.ValueOf((long)(PendingIntentFlags.UpdateCurrent | PendingIntentFlags.Immutable))));
                         CreateNotification(title, message, pendingIntent);
                         // Tells the shared app code that a notification has arrived.
                         App.newNotification = true;
@@ -94,7 +95,7 @@ namespace EvraRix.Droid.Notifications
                 .SetContentIntent(i)
                 .SetContentTitle(title)            
                 .SetContentText(message)
-                .SetSmallIcon(2131165348);
+                .SetSmallIcon(Resource.Drawable.ic_notification);
 
             // With a fixed id of 1, each notification replaces the previous one in the tray.
             manager.Notify(1, notificationBuilder.Build());
