@@ -83,9 +83,9 @@ namespace EvraRix.Droid
         {
             // Local and Unspecified values are treated as local time and shifted to UTC first.
             // Example: 1970-01-01 00:00:01 UTC gives 1000.
-            var date2 = (long)date.ToUniversalTime().Subtract(new DateTime(1970, 1, 1, 0, 0, 0,
+            var millis = (long)date.ToUniversalTime().Subtract(new DateTime(1970, 1, 1, 0, 0, 0,
             DateTimeKind.Utc)).TotalMilliseconds;
-            return new Java.Util.Date(date2);
+            return new Java.Util.Date(millis);
         }
     }
 }

@@ -163,8 +163,8 @@ namespace EvraRix
                         else
                         {
                             UserDialogs.Instance.ShowLoading("Carregando evento ...");
-                            var pub = new EventoViewModel();
-                            await pub.GetEvent(idRegistro).ContinueWith((t) =>
+                            var evento = new EventoViewModel();
+                            await evento.GetEvent(idRegistro).ContinueWith((t) =>
                             {
                                 if (!t.IsFaulted && !t.IsCanceled)
                                 {
@@ -173,7 +173,7 @@ namespace EvraRix
                                         UserDialogs.Instance.HideLoading();
                                         var pagepush = new DetalheEvento()
                                         {
-                                            BindingContext = pub
+                                            BindingContext = evento
                                         };
                                         (((Current.MainPage as FeedMainPage).Detail) as NavigationPage).Navigation.PushAsync(pagepush);
                                     });

@@ -18,21 +18,21 @@ namespace EvraRix.Droid.Notifications
 
         const string TAG = "FirebaseService";
 
-        public override void OnNewToken(string p0)
+        public override void OnNewToken(string token)
         {
-            Android.Util.Log.Debug(TAG, "Refreshed token: " + p0);
-            SendRegistrationToServer(p0);
+            Android.Util.Log.Debug(TAG, "Refreshed token: " + token);
+            SendRegistrationToServer(token);
         }
 
-        public override void OnMessageReceived(RemoteMessage p0)
+        public override void OnMessageReceived(RemoteMessage remoteMessage)
         {
             Android.Util.Log.Debug(TAG, "Firebase message received");
             // A key missing from the payload, as in a notification-only message, reads as null,
             // and a missing type as "", which no setting matches.
-            var contentType = p0.Data.TryGetValue("contenttype", out var tipo) ? tipo : "";
-            p0.Data.TryGetValue("contentid", out var id);
-            p0.Data.TryGetValue("title", out var title);
-            p0.Data.TryGetValue("message", out var message);
+            var contentType = remoteMessage.Data.TryGetValue("contenttype", out var tipo) ? tipo : "";
+            remoteMessage.Data.TryGetValue("contentid", out var id);
+            remoteMessage.Data.TryGetValue("title", out var title);
+            remoteMessage.Data.TryGetValue("message", out var message);
 
             var intent = new Intent(this, typeof(MainActivity));
             var stackBuilder = AndroidX.Core.App.TaskStackBuilder.Create(ApplicationContext);
@@ -58,10 +58,10 @@ namespace EvraRix.Droid.Notifications
                 // With no settings rows, nothing is stored or shown.
                 if (settings != null && settings.Count > 0)
                 {
-                    var list = settings.FirstOrDefault(n => n.Type.ToLower() == contentType.ToLower());
+                    var setting = settings.FirstOrDefault(n => n.Type.ToLower() == contentType.ToLower());
                     // The type match ignores case; "mensagem" is shown regardless of the user's
                     // settings.
-                    if ((list != null && list.Value) || (contentType.ToLower() == "mensagem"))
+                    if ((setting != null && setting.Value) || (contentType.ToLower() == "mensagem"))
                     {
                         // Only items with an id are stored and passed to MainActivity.
                         if (!string.IsNullOrEmpty(id))

@@ -20,7 +20,7 @@ namespace EvraRix.ViewModel
             Cor = $"#{ecm.Cor}";
             OrdemExibicao = ecm.OrdemExibicao;
             Ativo = ecm.Ativo;
-            ModiefiedAt = ecm.ModifiedAt;
+            ModifiedAt = ecm.ModifiedAt;
 
             Eventos = new List<EventoViewModel>();
             var dtNowUtcToTimezone = DataUtil.ConvertToBrasiliaFromUtc(DateTime.UtcNow);
@@ -51,7 +51,7 @@ namespace EvraRix.ViewModel
         public string Cor { get; set; }
         public int OrdemExibicao { get; set; }
         public bool Ativo { get; set; }
-        public DateTime ModiefiedAt { get; set; }
+        public DateTime ModifiedAt { get; set; }
 
         List<EventoViewModel> _eventos;
 

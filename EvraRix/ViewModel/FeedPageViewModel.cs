@@ -179,16 +179,16 @@ namespace EvraRix.ViewModel
                 {
                     _filterText = value;
                     NotifyPropertyChange(nameof(FilterText));
-                    var end = TimeSpan.FromMilliseconds(1000);
+                    var delay = TimeSpan.FromMilliseconds(1000);
                     // Swapping in a fresh source before cancelling the old one means each
                     // keystroke cancels only the previous pending search; the newest text is the
                     // only one that runs after a full second of quiet.
-                    var token = Interlocked.Exchange(ref throttleCts, new CancellationTokenSource());
-                    token.Cancel();
+                    var previousCts = Interlocked.Exchange(ref throttleCts, new CancellationTokenSource());
+                    previousCts.Cancel();
                     // OnlyOnRanToCompletion drops cancelled delays, and the captured context runs
                     // FilterItens on the UI thread. This must be set from the UI thread, or
                     // FromCurrentSynchronizationContext throws.
-                    Task.Delay(end, throttleCts.Token)
+                    Task.Delay(delay, throttleCts.Token)
                     .ContinueWith((t) => FilterItens(value), CancellationToken.None, TaskContinuationOptions.OnlyOnRanToCompletion, TaskScheduler.FromCurrentSynchronizationContext());
                 }
             }

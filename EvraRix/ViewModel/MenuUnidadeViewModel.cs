@@ -119,9 +119,9 @@ namespace EvraRix.ViewModel
         /// </summary>
         DateTime CreateGroupByWeek(DateTime value)
         {
-            var despad = value.Date;
-            int despadDiaSemana = (int)despad.DayOfWeek;
-            return despad.AddDays(-despadDiaSemana);
+            var dia = value.Date;
+            int diaDaSemana = (int)dia.DayOfWeek;
+            return dia.AddDays(-diaDaSemana);
         }
 
         #region Properties
