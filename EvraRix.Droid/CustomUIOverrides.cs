@@ -58,7 +58,7 @@ namespace EvraRix.Droid
             if (e.NewElement != null)
             {
                 //set custom font depending on the Bold attribute
-                var label = (TextView)Control;
+                var label = Control;
                 // Only plain Bold picks the bold face; Bold together with Italic, or Italic alone,
                 // gets the regular font.
                 if (e.NewElement.FontAttributes == FontAttributes.Bold)
@@ -84,7 +84,7 @@ namespace EvraRix.Droid
             base.OnElementChanged(e);
             if (e.NewElement != null)
             {
-                var label = (TextView)Control;
+                var label = Control;
 
                 if (e.NewElement.FontAttributes == FontAttributes.Bold)
                 {

@@ -41,7 +41,7 @@ namespace EvraRix.Droid
             }
 
             //save token on shared preferences
-            var token = (task.Result.JavaCast<IInstanceIdResult>()).Token;
+            var token = task.Result.JavaCast<IInstanceIdResult>().Token;
             using (var pref = GetSharedPreferences("solrizo.preferences", FileCreationMode.Private))
             {
                 using (var prefEditor = pref.Edit())

@@ -18,7 +18,7 @@ namespace EvraRix.Models
 
             // GetAllItems returns a list rather than null, so in practice only the zero count
             // matters.
-            if (settings == null || ((settings != null) && (settings.Count == 0)))
+            if (settings == null || settings.Count == 0)
             {
                 // The Settings have to be populated.
                 var setting = new SettingsDTO();

@@ -55,7 +55,7 @@ namespace EvraRix
             {
                 return "#999a9a";
             }
-            var color = LoginStatico.Theme.ToLower() switch
+            return LoginStatico.Theme.ToLower() switch
             {
                 "azul" => "#3271ab",
                 "amarelo" => "#f7a945",
@@ -63,7 +63,6 @@ namespace EvraRix
                 "laranja" => "#ee7c31",
                 _ => "#999a9a",
             };
-            return color;
         }
 
         public static UnitOfWork UOW { get; set; }
@@ -78,7 +77,7 @@ namespace EvraRix
             {
                 return "logo_cinza.png";
             }
-            var color = LoginStatico.Theme.ToLower() switch
+            return LoginStatico.Theme.ToLower() switch
             {
                 "azul" => "logo_blue.png",
                 "amarelo" => "logo_yellow.png",
@@ -86,7 +85,6 @@ namespace EvraRix
                 "laranja" => "logo_orange.png",
                 _ => "logo_cinza.png",
             };
-            return color;
         }
         /// <summary>
         /// Opens the item named by a notification. Tipo is matched ignoring case, and unknown types
@@ -191,7 +189,7 @@ namespace EvraRix
                     // Messages have no detail page: the Detail is replaced by a fresh HomePage,
                     // with the bar coloured by the current theme.
                     case "mensagem":
-                        (Current.MainPage as FeedMainPage).Detail = new NavigationPage(new EvraRix.Views.DetailPages.HomePage())
+                        (Current.MainPage as FeedMainPage).Detail = new NavigationPage(new HomePage())
                         {
                             BarBackgroundColor = Color.FromHex(GetColor()),
                             BarTextColor = Color.White,
@@ -237,7 +235,7 @@ namespace EvraRix
             {
                 // Copies every stored credential and setting into the static login; GetColor and
                 // GetIconMenu read Theme from it.
-                LoginStatico = new EvraRix.ViewModel.LoginViewModel()
+                LoginStatico = new LoginViewModel()
                 {
                     Model = login,
                     AccessToken = login.AcessToken,

@@ -37,7 +37,7 @@ namespace EvraRix.Droid.Notifications
             var intent = new Intent(this, typeof(MainActivity));
             var stackBuilder = AndroidX.Core.App.TaskStackBuilder.Create(ApplicationContext);
             stackBuilder.AddParentStack(Java.Lang.Class.FromType(typeof(MainActivity)));
-            intent.PutExtra("contenttype", contentType.ToString());
+            intent.PutExtra("contenttype", contentType);
             
             List<SettingsDTO> settings = null;
             try
@@ -74,7 +74,7 @@ namespace EvraRix.Droid.Notifications
                         stackBuilder.AddNextIntent(intent);
                         // UpdateCurrent replaces the extras of an existing pending intent with
                         // request code 0; Immutable is required from Android 12 on.
-                        var pendingIntent = stackBuilder.GetPendingIntent(0, int.Parse(Java.Lang.String.ValueOf((long)(PendingIntentFlags.UpdateCurrent | PendingIntentFlags.Immutable))));
+                        var pendingIntent = stackBuilder.GetPendingIntent(0, (int)(PendingIntentFlags.UpdateCurrent | PendingIntentFlags.Immutable));
                         CreateNotification(title, message, pendingIntent);
                         // Tells the shared app code that a notification has arrived.
                         App.newNotification = true;

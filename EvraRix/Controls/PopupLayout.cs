@@ -96,8 +96,7 @@ namespace EvraRix.Controls
                 topconstraint = Constraint.RelativeToParent(parent =>
                 {
                     // Places the popup just below the presenter, offset by paddingY.
-                    var y = parent.Y + presenter.Y + presenter.Height + paddingY;
-                    return y;
+                    return parent.Y + presenter.Y + presenter.Height + paddingY;
                 });
             }
             else
@@ -111,8 +110,7 @@ namespace EvraRix.Controls
                 {
                     // Puts the popup's vertical center at the presenter's top, less paddingY. For
                     // example, Y 200, HeightRequest 60 and padding 10 give 160, plus parent.Y.
-                    var y = parent.Y + presenter.Y - popup.HeightRequest / 2 - paddingY;
-                    return y;
+                    return parent.Y + presenter.Y - popup.HeightRequest / 2 - paddingY;
                 });
             }
 

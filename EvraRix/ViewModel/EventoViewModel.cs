@@ -89,7 +89,7 @@ namespace EvraRix.ViewModel
         /// </summary>
         public async Task GetEvent(Guid id)
         {
-            await Service.CallService<CalendarioModel, CalendarioModel>($"api/conteudo/obter-calendario/{id.ToString()}", new CalendarioModel(), RequestType.GET).ContinueWith((t) =>
+            await Service.CallService<CalendarioModel, CalendarioModel>($"api/conteudo/obter-calendario/{id}", new CalendarioModel(), RequestType.GET).ContinueWith((t) =>
             {
                 if (t.IsFaulted || t.IsCanceled)
                 {

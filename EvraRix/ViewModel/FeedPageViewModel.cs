@@ -31,7 +31,7 @@ namespace EvraRix.ViewModel
         private string _bellIcon = "bell.png";
         #endregion
 
-        public FeedPageViewModel() : this(App.LoginStatico == null ? false : true) { }
+        public FeedPageViewModel() : this(App.LoginStatico != null) { }
 
         public FeedPageViewModel(FeedDTO model, bool userOn = false) : this(userOn, model)
         {
@@ -45,7 +45,7 @@ namespace EvraRix.ViewModel
             Model = model ?? Model;
             UserOn = userOn;
             HomeTitle = "SolriZo";
-            FilterIsVisible = NotificationIsVisible = App.LoginStatico == null ? false : true;
+            FilterIsVisible = NotificationIsVisible = App.LoginStatico != null;
 
             // The handler is never removed, so App keeps this view model alive for as long as it
             // raises the event.
@@ -100,7 +100,7 @@ namespace EvraRix.ViewModel
             await GetAll().ConfigureAwait(false);
         }
 
-        void App_onNewNotification(object sender, System.EventArgs e)
+        void App_onNewNotification(object sender, EventArgs e)
         {
             if (App.LoginStatico != null)
             {
@@ -213,12 +213,12 @@ namespace EvraRix.ViewModel
         #endregion
 
         #region Commands
-        public System.Windows.Input.ICommand PullRefreshCommand { get; set; }
-        public System.Windows.Input.ICommand FinderClick { get; set; }
-        public System.Windows.Input.ICommand FilterClick { get; set; }
-        public System.Windows.Input.ICommand NotificationsClick { get; set; }
-        public System.Windows.Input.ICommand FilterCommand { get; set; }
-        public Xamarin.Forms.Color BackSearchColor { get { return Color.FromHex(App.GetColor()); } }
+        public ICommand PullRefreshCommand { get; set; }
+        public ICommand FinderClick { get; set; }
+        public ICommand FilterClick { get; set; }
+        public ICommand NotificationsClick { get; set; }
+        public ICommand FilterCommand { get; set; }
+        public Color BackSearchColor { get { return Color.FromHex(App.GetColor()); } }
         #endregion
 
         #region Model

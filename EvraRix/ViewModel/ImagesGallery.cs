@@ -31,7 +31,7 @@ namespace EvraRix.ViewModel
         }
         #endregion
         #region Propriedades 
-        public System.Guid Id { get; set; }
+        public Guid Id { get; set; }
         /// <summary>
         /// Raises PossuiLegenda too, since that value is computed from Legenda and has no setter of
         /// its own.

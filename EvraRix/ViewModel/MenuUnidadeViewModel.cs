@@ -40,7 +40,7 @@ namespace EvraRix.ViewModel
                      // When stepping, days keep their order inside the group, with no sort by date
                      // as in the opening week.
                      Menus = groupDate.Skip(Skip).Take(1).FirstOrDefault().ToList();
-                     Mes = Menus.FirstOrDefault().Data.ToString("MMMM",new System.Globalization.CultureInfo("pt-BR")).ToTitleCase();
+                     Mes = Menus.FirstOrDefault().Data.ToString("MMMM",new CultureInfo("pt-BR")).ToTitleCase();
                  }
              });
             NextItemsCommand = new Command(() =>
@@ -49,7 +49,7 @@ namespace EvraRix.ViewModel
                 {
                     Skip += 1;
                     Menus = groupDate.Skip(Skip).Take(1).FirstOrDefault().ToList();
-                    Mes = Menus.FirstOrDefault().Data.ToString("MMMM", new System.Globalization.CultureInfo("pt-BR")).ToTitleCase();
+                    Mes = Menus.FirstOrDefault().Data.ToString("MMMM", new CultureInfo("pt-BR")).ToTitleCase();
                 }
             });
         }
@@ -64,7 +64,6 @@ namespace EvraRix.ViewModel
             Refeicao = Model.Refeicao;
             SubTitulo = Model.SubTitulo;
             Titulo = Model.Titulo;
-            DataUtil.ConvertToBrasiliaFromUtc(DateTime.UtcNow);
             // Only menu days from 1 January of the current UTC year onward are kept, so days from
             // earlier years are never reachable through the commands.
             var firstDayYear = new DateTime(DateTime.UtcNow.Year, 1, 1);
@@ -147,7 +146,7 @@ namespace EvraRix.ViewModel
                 // The getter always derives the month from the first item of Menus, so a value
                 // given to the setter is replaced on the next read; the setter only raises the
                 // change notice.
-                _mes = Menus?.Count > 0 ? Menus.First().Data.ToString("MMMM", new System.Globalization.CultureInfo("pt-BR")).ToTitleCase() : "";
+                _mes = Menus?.Count > 0 ? Menus.First().Data.ToString("MMMM", new CultureInfo("pt-BR")).ToTitleCase() : "";
                 return _mes;
             }
             set

@@ -55,7 +55,7 @@ namespace EvraRix.ViewModel
             SeeGalleryCommand = new Command(async () =>
            {
                var viewModel = new ImagePopupGalleryViewModel(Id);
-               var page = new EvraRix.Views.Popup.ImagePopupGallery()
+               var page = new ImagePopupGallery()
                {
                    BindingContext = viewModel
                };
@@ -72,7 +72,7 @@ namespace EvraRix.ViewModel
 
         public async Task GetRegisterFromAPI(Guid id)
         {
-            await Service.CallService<FeedDTO, FeedDTO>(string.Format("api/conteudo/obter-conteudo/{0}", id.ToString()),
+            await Service.CallService<FeedDTO, FeedDTO>(string.Format("api/conteudo/obter-conteudo/{0}", id),
                 new FeedDTO(), RequestType.GET)
             .ContinueWith((t) =>
             {
