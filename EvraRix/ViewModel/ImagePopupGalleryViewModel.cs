@@ -83,7 +83,7 @@ namespace EvraRix.ViewModel
         /// <summary>
         /// Null is ignored and the handler is subscribed only when a different control is set.
         /// </summary>
-        public CarouselView CarouselControl { get => _carouselControl; set { if (value != null) if ((value != _carouselControl)) { _carouselControl = value; CarouselControl.PositionChanged += CarouselControl_PositionChanged; } } }
+        public CarouselView CarouselControl { get => _carouselControl; set { if (value != null) if (value != _carouselControl) { _carouselControl = value; CarouselControl.PositionChanged += CarouselControl_PositionChanged; } } }
 
         private void CarouselControl_PositionChanged(object sender, PositionChangedEventArgs e)
         {

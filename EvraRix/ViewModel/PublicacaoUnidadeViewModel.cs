@@ -76,7 +76,7 @@ namespace EvraRix.ViewModel
                 new FeedDTO(), RequestType.GET)
             .ContinueWith((t) =>
             {
-                if ((!t.IsFaulted && !t.IsCanceled))
+                if (!t.IsFaulted && !t.IsCanceled)
                 {
                     try
                     {
